@@ -55,7 +55,7 @@ public class WinUI : MonoBehaviour {
         }
 
         // Any other game mode shows neither view.
-        if (glbMgr.gameCtrl.CurrentGameMode == GameController.GameMode.Endless) {
+        if (glbMgr.gameCtrl.CurrentGameMode == GameController.GameMode.Level) {
             DisplayUI_Level();
         }
         else if (glbMgr.gameCtrl.CurrentGameMode == GameController.GameMode.Story) {

@@ -1,7 +1,7 @@
 /*
- * Daily sign-in queries that return fixed values and change nothing: dates and counts are 0, no
- * sign-in is needed, and any two dates are one day apart. resetSignNum is empty and mode_id is
- * never read.
+ * Daily sign-in calls that return fixed values and change nothing: dates and counts are 0, no
+ * sign-in is needed, and any two dates are one day apart. resetSignNum is empty, sign answers -1
+ * (no server reached) through its callback, and mode_id is never read.
  */
 using UnityEngine;
 
@@ -59,6 +59,16 @@ namespace welvabex
         /// 签到回调
         /// </summary>
         public delegate void SignCallback(int retcode);
+
+        /// <summary>
+        /// 签到
+        /// </summary>
+        public static void sign(string mode_id, SignCallback callback)
+        {
+            // The callback runs before the method returns, always with -1, as the rank calls do.
+            if (callback != null)
+                callback.Invoke(-1);
+        }
 
         /// <summary>
         /// 则返回上一次领取与今天的间隔天数

@@ -125,6 +125,41 @@ namespace welvabex
             return "l";
         }
 
+        /// <summary>
+        /// 显示Toast提示
+        /// </summary>
+        /// <param name="text"></param>
+        public static void showToast(string text)
+        {
+            // The toast belongs to the device; here the text only goes to the Unity log.
+            Debug.Log("Toast: " + text);
+        }
+
+        public static bool loginSuccess()
+        {
+            return false;
+        }
+
+        public static bool isHaveRank(string mode_id, string rank_mode)
+        {
+            return false;
+        }
+
+        public static string getUrlSDKButton(int index)
+        {
+            return string.Empty;
+        }
+
+        /// <summary>
+        /// 促活推广数据
+        /// </summary>
+        public static PromotData dataProt = new PromotData();
+
+        public static bool isShowPromote()
+        {
+            return false;
+        }
+
         public static string getPromotAppIconPath()
         {
             return string.Empty;
@@ -134,5 +169,13 @@ namespace welvabex
         {
             return false;
         }
+    }
+
+    /// <summary>
+    /// 促活推广数据
+    /// </summary>
+    public class PromotData
+    {
+        public string iconurl = string.Empty;   //推广图标地址
     }
 }

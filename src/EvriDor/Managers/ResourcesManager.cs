@@ -62,7 +62,7 @@ namespace EvriDor.Managers
 		public void ReloadLevel()
 		{
 			TerrainManager.Instance.DestroyLevelObjects();
-			if (GameController.Instance.CurrentGameMode == GameController.GameMode.Normal)
+			if (GameController.Instance.CurrentGameMode == GameController.GameMode.Level)
 			{
 				TerrainManager.Instance.CreateLevel(GlobalManager.Instance.dataMgr.CurrentLevelID.ToString() + string.Empty);
 			}
@@ -105,7 +105,7 @@ namespace EvriDor.Managers
 		/// <param name="mode">The game mode {Normal, Infinite, Legendary...}.</param>
 		public GameObject CreateCamera(GameController.GameMode mode)
 		{
-			if (mode == GameController.GameMode.Normal)
+			if (mode == GameController.GameMode.Level)
 			{
 				return Resources.Load<GameObject>("Prefabs/CameraPrefabs/Camera");
 			}

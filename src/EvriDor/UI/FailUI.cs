@@ -34,7 +34,7 @@ namespace EvriDor.UI
             infinEnd.SetActive(false);
             if (glbMgr != null)
             {
-                if (glbMgr.gameCtrl.CurrentGameMode == GameController.GameMode.Classic)
+                if (glbMgr.gameCtrl.CurrentGameMode == GameController.GameMode.Level)
                 {
                     score.text = glbMgr.PlayerScore + "";
                     highScoreTxt.text = string.Format("BEST: {0}", glbMgr.PlayerHighestScore);
@@ -51,9 +51,9 @@ namespace EvriDor.UI
                     Debug.Log("StoryMode ending shouldn't go to here.");
                 }
                 glbMgr.gameCtrl.OnGameEnd();
-                glbMgr.soundMgr.PlaySfx(SoundManager.AudioSourceType.BgMusic, SoundManager.Clips.GameFailNormal.ToString());
+                glbMgr.soundMgr.PlaySfx(SoundManager.AudioSourceType.BgMusic, SoundManager.Clips.GameFailNormal.ToString(), false);
 
-                if (glbMgr.gameCtrl.CurrentGameMode == GameController.GameMode.Classic)
+                if (glbMgr.gameCtrl.CurrentGameMode == GameController.GameMode.Level)
                 {
                     LyAds.openAd("level_fail", isSuccess =>
                     {

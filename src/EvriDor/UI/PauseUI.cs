@@ -16,7 +16,7 @@ namespace EvriDor.UI {
         private void OnEnable() {
             glbMgr = WSingleton<GlobalManager>.Instance;
             if (glbMgr != null) {
-                if (glbMgr.gameCtrl.CurrentGameMode == GameController.GameMode.Normal) {
+                if (glbMgr.gameCtrl.CurrentGameMode == GameController.GameMode.Level) {
                     welvabex.LyAds.openAd("pause", isSuccess => {
                         if (isSuccess == true) {
                             welvabex.LyAnalytics.eventNum("count_pause");
@@ -67,7 +67,7 @@ namespace EvriDor.UI {
                     glbMgr.gameCtrl.OnPlayGame();
                     break;
                 case BtnType.restartBtn:
-                    if (glbMgr.gameCtrl.CurrentGameMode == GameController.GameMode.Normal) {
+                    if (glbMgr.gameCtrl.CurrentGameMode == GameController.GameMode.Level) {
                         welvabex.LyAnalytics.failLevel("level_" + glbMgr.dataMgr.CurrentLevelID, glbMgr.PlayerScore + "");
                     } else if (glbMgr.gameCtrl.CurrentGameMode == GameController.GameMode.Infinite) {
                         Dictionary<string, string> dict = new Dictionary<string, string>();
@@ -77,7 +77,7 @@ namespace EvriDor.UI {
                     glbMgr.gameCtrl.OnRestartGame();
                     break;
                 case BtnType.backMainBtn:
-                    if (glbMgr.gameCtrl.CurrentGameMode == GameController.GameMode.Normal) {
+                    if (glbMgr.gameCtrl.CurrentGameMode == GameController.GameMode.Level) {
                         welvabex.LyAnalytics.failLevel("level_" + glbMgr.dataMgr.CurrentLevelID, glbMgr.PlayerScore + "");
                     } else if (glbMgr.gameCtrl.CurrentGameMode == GameController.GameMode.Infinite) {
                         Dictionary<string, string> dict = new Dictionary<string, string>();
