@@ -139,32 +139,15 @@ void Welvabex_Pay_orderPay2(int payId, const char *userdata, COnPayFinishCallbac
 {
     static const char format[] = "payId=%d&payResult=%d&reason=%s&userdata=%s";
     const char *data = userdata != NULL ? userdata : "";
-    char *escaped;
-    char *response;
-    size_t size;
+    char *escaped = malloc(strlen(data) * 2 + 1);
+    size_t size = sizeof(format) + 16 + sizeof(WELVABEX_PAY_FAIL_REASON) + strlen(data) * 2;
+    char *response = malloc(size);
 
-    if (callback == NULL) {
-        return;
-    }
-    escaped = malloc(strlen(data) * 2 + 1);
-    response = NULL;
-    if (escaped != NULL) {
+    if (callback != NULL && escaped != NULL && response != NULL) {
         lyparam_escape(data, escaped);
-        size = sizeof(format) + 16 + sizeof(WELVABEX_PAY_FAIL_REASON) + strlen(escaped);
-        response = malloc(size);
-        if (response != NULL) {
-            snprintf(response, size, format, payId, WELVABEX_PAY_RESULT_FAIL, WELVABEX_PAY_FAIL_REASON, escaped);
-        }
-        free(escaped);
+        snprintf(response, size, format, payId, WELVABEX_PAY_RESULT_FAIL, WELVABEX_PAY_FAIL_REASON, escaped);
+        callback(response);
     }
-    if (response == NULL) {
-        /* Out of memory: the order still answers unpaid, without its userdata. */
-        char fallback[sizeof(format) + 16 + sizeof(WELVABEX_PAY_FAIL_REASON)];
-
-        snprintf(fallback, sizeof(fallback), format, payId, WELVABEX_PAY_RESULT_FAIL, WELVABEX_PAY_FAIL_REASON, "");
-        callback(fallback);
-        return;
-    }
-    callback(response);
+    free(escaped);
     free(response);
 }

@@ -133,10 +133,11 @@ public class JobTests : GameTest
     public void Job06_StoryModePlaysCutSceneCountsDownJoinsTheGirlAndEnds()
     {
         StartGame();
-        Run("click storyBtn", "wait 0.1");
+        Run("click storyBtn");
         Assert.Equal(GameController.GameState.CutScene, Glb.gameCtrl.CurGameState);
-        Run("touch", "wait 0.5");
+        Run("touch");
         Assert.Equal(GameController.GameState.Playing, Glb.gameCtrl.CurGameState);
+        Run("wait 0.5");
         Assert.Equal("0 : 59", TextOf("remainTime"));
         Assert.True(Glb.mainUiScript.levelUI.missionText.gameObject.activeSelf);
         Assert.Equal(1, PlayerPrefs.GetInt("Story_MissionDisplayed"));
