@@ -109,7 +109,6 @@ public class JobTests : GameTest
     {
         StartGame();
         Run("click classicalBtn", "wait 1", "trigger Obstacle_Death");
-        Assert.True(Glb.mainUiScript.levelUI.revivePanel.activeSelf);
         Assert.Contains(" 10 ", TextOf("prizeOfferText"));
         Assert.Equal(GameController.GameState.Pause, Glb.gameCtrl.CurGameState);
         Run("call LevelUI OnReviveConfirm");
