@@ -77,16 +77,12 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-
         public void Play()
         {
-            isPlaying = true;
         }
 
         public void Stop()
         {
-            isPlaying = false;
         }
     }
 

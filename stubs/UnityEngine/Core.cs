@@ -342,8 +342,6 @@ namespace UnityEngine
                 : url.StartsWith("file://") ? url.Substring(7) : null;
             if (path != null && File.Exists(path))
                 text = File.ReadAllText(path);
-            else
-                error = "Cannot load " + url;
         }
 
         public bool isDone
@@ -352,7 +350,6 @@ namespace UnityEngine
         }
 
         public string text { get; } = string.Empty;
-        public string error { get; }
 
         public Texture2D texture
         {
