@@ -49,8 +49,10 @@ public class GameHost
         switch (command)
         {
             case "click" when argument != null:
+                PlayerLoop.RunPendingStarts();
                 return Click(argument);
             case "call" when argument != null && words.Length > 2:
+                PlayerLoop.RunPendingStarts();
                 return Call(argument, words[2], words.Length > 3 ? string.Join(" ", words.Skip(3)) : null);
             case "touch":
                 Input.PressMouseButton(0);
@@ -125,7 +127,7 @@ public class GameHost
         return string.Empty;
     }
 
-    /// <summary>Each active Text's object name and text, and each active button.</summary>
+    /// <summary>Each active Text's and InputField's object name and text, and each active button.</summary>
     static string Show()
     {
         var screen = new StringBuilder();
@@ -135,6 +137,8 @@ public class GameHost
             {
                 if (c is Text text)
                     screen.Append("Text ").Append(go.name).Append(": ").Append(text.text).Append('\n');
+                else if (c is InputField input)
+                    screen.Append("InputField ").Append(go.name).Append(": ").Append(input.text).Append('\n');
                 else if (c is Button button)
                     screen.Append("Button ").Append(go.name).Append(button.interactable ? string.Empty : " (not interactable)").Append('\n');
             }

@@ -60,6 +60,7 @@ public class JobTests : GameTest
         Assert.Equal("BgMusicMenu", Source(SoundManager.AudioSourceType.BgMusic).clip.name);
         Assert.True(menu.bgEffectParent.Find("Background_Rain(Clone)").gameObject.activeSelf);
         Assert.True(menu.rankBtn.gameObject.activeSelf && menu.settingBtn.gameObject.activeSelf && menu.tipsBtn.gameObject.activeSelf);
+        Assert.False(menu.settingUI.gameObject.activeSelf || menu.HelpUI.activeSelf);
         Assert.False(menu.promoButton.gameObject.activeSelf || menu.videoShareBtn.gameObject.activeSelf);
         Assert.False(menu.signInHint.activeSelf);
         menu.videoShareBtn.onClick.Invoke();
@@ -147,6 +148,7 @@ public class JobTests : GameTest
         Assert.Equal("storyMode_Success", win.statusImage.texture.name);
         Assert.Equal("x20", win.diamondNum.text);
         Assert.Equal(70, Diamonds);
+        Assert.DoesNotContain(log, line => line.Contains("out of range"));
 
         Run("call WinUI OnRestartButton", "touch", "wait 58");
         Assert.Equal(Color.red, Glb.mainUiScript.levelUI.remainTime.color);
@@ -200,7 +202,7 @@ public class JobTests : GameTest
         StartGame();
         Run("click settingBtn");
         SettingUI setting = Glb.mainUiScript.settingUI;
-        Assert.StartsWith("游客", setting.nameInput.text);
+        Assert.Equal(WelvaBexRank.getSelfInfo(Tools.mode_id).user_name, setting.nameInput.text);
         Assert.Equal(0.8f, setting.musicSld.value);
         Run("click confirmBtn");
         Assert.True(Logged("Toast: 更新用户信息失败，请检查网络"));
@@ -227,16 +229,23 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job11_RankShowsEmptyRowsAndTheUnrankedPlayer()
+    public void Job11_EndlessEndSubmitsTheScoreAndTheRankShowsTheUnrankedPlayer()
     {
         StartGame();
-        Run("click rankBtn");
+        // The fail screen's prefab: InfinFailUI on infinEnd, its scoreTxt the fail screen's score.
+        FailUI fail = Glb.resMgr.failUIGO.GetComponent<FailUI>();
+        fail.score = PlayerLoop.CreateBlank("score").GetComponent<Text>();
+        fail.infinEnd = PlayerLoop.CreateBlank("infinEnd");
+        fail.infinEnd.transform.SetParent(fail.transform);
+        fail.infinEnd.AddComponent<InfinFailUI>().scoreTxt = fail.score;
+        Run("click infinBtn", "wait 1", "trigger BreakTrigger", "trigger Obstacle_Death", "call LevelUI OnReviveCancel");
+        Assert.True(fail.infinEnd.activeSelf && !fail.classicEnd.activeSelf);
+        Assert.True(Logged("WeekRank is null!"));
+        Assert.True(Logged("NETWORK ERROR!!!"));
+        Run("click showAllRankBtn");
         Assert.Equal("未上榜", TextOf("numRank"));
         Assert.Equal(WelvaBexRank.getSelfInfo(Tools.mode_id).user_name, TextOf("userName"));
         Assert.Equal(6, PlayerLoop.SceneObjects().Count(go => go.activeInHierarchy && go.name.StartsWith("RankItem_Empty")));
-        PlayerLoop.CreateBlank("InfinFailUI").AddComponent<InfinFailUI>();
-        Assert.True(Logged("WeekRank is null!"));
-        Assert.True(Logged("NETWORK ERROR!!!"));
     }
 
     [Fact]
@@ -271,6 +280,8 @@ public class JobTests : GameTest
         Run("click classicalBtn", "wait 1", "back");
         Assert.True(Glb.resMgr.pauseUIGO.activeSelf);
         Assert.Equal(GameController.GameState.Pause, Glb.gameCtrl.CurGameState);
+        Run("click resumeBtn");
+        Assert.Equal(GameController.GameState.Playing, Glb.gameCtrl.CurGameState);
     }
 
     [Fact]
@@ -355,9 +366,7 @@ public class JobTests : GameTest
     public void Job16_GradientBackgroundTakesThePaletteColours()
     {
         StartGame();
-        Run("call GradientBgController SetMatColors");
-        GradientBgController bg = Glb.mainUiScript.bgController;
-        Material material = bg.mRenderer.material;
+        Material material = Glb.mainUiScript.bgController.bgImage.material;
         Assert.Equal(MatColorManager.Instance.BgTopColor, material.GetColor("_TopColor"));
         Assert.Equal(MatColorManager.Instance.BgBottomColor, material.GetColor("_BottomColor"));
         Assert.NotEqual(default(Color), MatColorManager.Instance.BgTopColor);

@@ -46,14 +46,7 @@ namespace UnityEngine
         public static void RunFrame()
         {
             Time.Advance();
-            foreach (MonoBehaviour mb in LiveBehaviours())
-            {
-                if (!mb.started && IsLive(mb))
-                {
-                    mb.started = true;
-                    Call(mb, "Start");
-                }
-            }
+            RunPendingStarts();
             foreach (MonoBehaviour mb in LiveBehaviours())
             {
                 if (mb.started && IsLive(mb))
@@ -92,6 +85,19 @@ namespace UnityEngine
                 destroyQueue.Clear();
                 foreach (Object obj in queued)
                     DestroyNow(obj);
+            }
+        }
+
+        /// <summary>Runs Start on each live script that has not started yet.</summary>
+        public static void RunPendingStarts()
+        {
+            foreach (MonoBehaviour mb in LiveBehaviours())
+            {
+                if (!mb.started && IsLive(mb))
+                {
+                    mb.started = true;
+                    Call(mb, "Start");
+                }
             }
         }
 
@@ -297,12 +303,13 @@ namespace UnityEngine
         }
 
         /// <summary>A new blank child of a placeholder. Named after one of the game's scripts, it
-        /// carries that script and starts inactive, as a screen does until the code shows it.</summary>
+        /// carries that script and starts inactive, as a screen does until the code shows it; made
+        /// for a field that names a screen (its name ends in UI), it starts inactive too.</summary>
         internal static Transform CreateChild(Transform parent, string name, bool scriptByName = true)
         {
             Type script = scriptByName ? GameScriptNamed(name) : null;
             var child = new GameObject(name, true, parent.gameObject.inScene);
-            if (script != null)
+            if (script != null || !scriptByName && name.EndsWith("UI"))
                 child.SetActiveSilently(false);
             Reparent(child.transform, parent);
             if (script != null)

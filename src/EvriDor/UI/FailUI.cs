@@ -44,7 +44,7 @@ namespace EvriDor.UI
                 {
                     score.text = glbMgr.PlayerIniScore + "";
                     highScoreTxt.text = string.Format("BEST: {0}", glbMgr.PlayerIniHighScr);
-                    classicEnd.SetActive(true);
+                    infinEnd.SetActive(true);
                 }
                 else if (glbMgr.gameCtrl.CurrentGameMode == GameController.GameMode.Story)
                 {

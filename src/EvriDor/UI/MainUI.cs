@@ -52,6 +52,7 @@ namespace EvriDor.UI
             if (globalManager.dataMgr.UserInfo != null)
                 UpdateDiamondNum();
             InitializeUiEffect();
+            SetBgMatColor();
             StartCoroutine(MonitorSignInStatus());
 
             globalManager.soundMgr.PlaySfx(SoundManager.AudioSourceType.BgMusic,SoundManager.Clips.BgMusicMenu.ToString(), true, true);
