@@ -1,13 +1,15 @@
 /*
  * The host's part, which Unity plays on a device: it puts a GameObject with GameLoader into the
- * scene (as the first scene holds it), runs frames, and reads typed lines as the player's input
- * until "quit" or the end of input. The engine itself is the stand-in in stubs/.
+ * scene (as the first scene holds it), puts InfinFailUI on the fail screen's infinEnd (as its prefab
+ * holds it), runs frames, and reads typed lines as the player's input until "quit" or the end of
+ * input. The engine itself is the stand-in in stubs/.
  */
 using System;
 using System.Globalization;
 using System.Linq;
 using System.Text;
 using EvriDor.Managers;
+using EvriDor.UI;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -21,6 +23,11 @@ public class GameHost
         // The first frame starts GameLoader, the second the screens it shows.
         PlayerLoop.RunFrame();
         PlayerLoop.RunFrame();
+        // The fail screen's prefab: InfinFailUI on infinEnd, its scoreTxt the fail screen's score.
+        FailUI fail = GlobalManager.Instance.resMgr.failUIGO.GetComponent<FailUI>();
+        fail.score = PlayerLoop.CreateChild(fail.transform, "score", false).gameObject.AddComponent<Text>();
+        fail.infinEnd = PlayerLoop.CreateChild(fail.transform, "infinEnd", false).gameObject;
+        fail.infinEnd.AddComponent<InfinFailUI>().scoreTxt = fail.score;
     }
 
     public static void Main()

@@ -232,12 +232,7 @@ public class JobTests : GameTest
     public void Job11_EndlessEndSubmitsTheScoreAndTheRankShowsTheUnrankedPlayer()
     {
         StartGame();
-        // The fail screen's prefab: InfinFailUI on infinEnd, its scoreTxt the fail screen's score.
         FailUI fail = Glb.resMgr.failUIGO.GetComponent<FailUI>();
-        fail.score = PlayerLoop.CreateBlank("score").GetComponent<Text>();
-        fail.infinEnd = PlayerLoop.CreateBlank("infinEnd");
-        fail.infinEnd.transform.SetParent(fail.transform);
-        fail.infinEnd.AddComponent<InfinFailUI>().scoreTxt = fail.score;
         Run("click infinBtn", "wait 1", "trigger BreakTrigger", "trigger Obstacle_Death", "call LevelUI OnReviveCancel");
         Assert.True(fail.infinEnd.activeSelf && !fail.classicEnd.activeSelf);
         Assert.True(Logged("WeekRank is null!"));
