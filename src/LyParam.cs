@@ -94,7 +94,7 @@ public class LyParam
                     pos3 = paramStrFindIdentifier(paramStr, "=", i);
                     string key = string.Empty;
                     string value = string.Empty;
-                    if (pos3 > 0 && pos == -1 && (len - pos3 - 1) > 0)
+                    if (pos3 > 0 && pos == -1 && (len - pos3 - 1) >= 0)
                     {
                         key = paramStr.Substring(i, pos3 - i);
                         value = paramStr.Substring(pos3 + 1, len - pos3 - 1);
@@ -124,7 +124,7 @@ public class LyParam
             pos = paramStr.IndexOf(str, pos);
             if (pos != -1)
             {
-                if (pos == 0 || pos == 1)//第0位和第1位不可能存在转义
+                if (pos == 0)//第0位不可能存在转义
                 {
                     return pos;
                 }
@@ -387,7 +387,10 @@ public class LyParam
                     temp += ",";
                 }
             }
-            temp = temp.Remove(temp.Length - 1, 1);
+            if (temp.Length > 1)
+            {
+                temp = temp.Remove(temp.Length - 1, 1);
+            }
         }
         temp += "]";
         setString(key, temp);

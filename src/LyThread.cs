@@ -64,14 +64,16 @@ public class LyThread {
         {
             if (dispatchActions != null && dispatchActions.Count > 0)
             {
+                System.Action[] actions;
                 lock (dispatchActions)
                 {
-                    foreach (System.Action action in dispatchActions)
-                    {
-                        action(); 
-                    }
+                    actions = dispatchActions.ToArray();
                     dispatchActions.Clear();
                     System.Threading.Monitor.PulseAll(dispatchActions);
+                }
+                foreach (System.Action action in actions)
+                {
+                    action(); 
                 }
             }
         }

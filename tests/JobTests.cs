@@ -137,12 +137,15 @@ public class JobTests : GameTest
         Assert.Equal(GameController.GameState.CutScene, Glb.gameCtrl.CurGameState);
         Run("touch");
         Assert.Equal(GameController.GameState.Playing, Glb.gameCtrl.CurGameState);
+        Assert.DoesNotContain(PlayerLoop.SceneObjects(), go => go.activeInHierarchy && go.name.StartsWith("uiTransitionMask"));
         Run("wait 0.5");
         Assert.Equal("0 : 59", TextOf("remainTime"));
         Assert.True(Glb.mainUiScript.levelUI.missionText.gameObject.activeSelf);
         Assert.Equal(1, PlayerPrefs.GetInt("Story_MissionDisplayed"));
-        Run("call GlobalManager CombineBalls", "wait 3");
+        DataSetter.Instance.emojiPlayDelay_Adored = 0.5f;
+        Run("call GlobalManager CombineBalls", "wait 3.5");
         Assert.True(Glb.IsCombined && Glb.playerScript.combinedGirl.activeSelf);
+        Assert.Single(log, line => line == "Playing emoji: Adored");
         Run("collide Finish", "wait 3.5");
         WinUI win = Glb.resMgr.winUIGO.GetComponent<WinUI>();
         Assert.Equal("storyMode_Success", win.statusImage.texture.name);
@@ -307,6 +310,12 @@ public class JobTests : GameTest
         PayResponse answer = Assert.Single(answers);
         Assert.Equal(PayResult.Fail, answer.payResult);
         Assert.Equal("order&1", answer.userdata);
+
+        var order = new List<int>();
+        LyThread.runOnAppMainThread(() => { order.Add(1); LyThread.runOnAppMainThread(() => order.Add(2)); });
+        PlayerLoop.RunFrame();
+        PlayerLoop.RunFrame();
+        Assert.Equal(new[] { 1, 2 }, order);
     }
 
     [Fact]

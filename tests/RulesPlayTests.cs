@@ -115,10 +115,14 @@ public class RulesPlayTests : GameTest
     [InlineData("500", SkinData.ItemShowType.HasGet)]
     [InlineData("499", SkinData.ItemShowType.NoGet)]
     [InlineData(null, SkinData.ItemShowType.NoGet)]
+    [InlineData("no user info", SkinData.ItemShowType.NoGet)]
     public void ScoreSkinsUnlockByTheEndlessScore(string score, SkinData.ItemShowType football)
     {
         StartGame();
-        WelvaBexRank.defaultUserInfo.score = score;
+        if (score == "no user info")
+            WelvaBexRank.defaultUserInfo = null;
+        else
+            WelvaBexRank.defaultUserInfo.score = score;
         Run("click skinBtn");
         Assert.Equal(football, SkinState(2));
         Assert.Equal(SkinData.ItemShowType.NoGet, SkinState(4));

@@ -124,6 +124,10 @@ public class RulesTextTests : GameTest
         Assert.Equal(-1, CSVReader.Instance.GetInt(table, "r2", 1));
         Assert.Equal(-1f, CSVReader.Instance.GetFloat(table, "r2", 2));
         Assert.Null(CSVReader.Instance.LoadFile(string.Empty, ref names, ref types));
+
+        table = CSVReader.Instance.LoadFile("note,n\r\nID,N\r\nstring,int\r\nr1,x\r\n", ref names, ref types);
+        Assert.Equal(new[] { "string", "int" }, types);
+        Assert.Equal("x", CSVReader.Instance.GetString(table, "r1", 1));
     }
 
     [Fact]

@@ -91,11 +91,13 @@ namespace welvabex
             
             // The ad request goes through UnityPlayer.currentActivity, so this only works where a
             // Java activity with handleAdsMessenge exists.
-            var pluginClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            var activity = pluginClass.GetStatic<AndroidJavaObject>("currentActivity");
-            // The command and the position name travel as one comma-joined string for the activity
-            // to split.
-            activity.Call("handleAdsMessenge", "openAd," + adPositionName);
+            using (var pluginClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+            using (var activity = pluginClass.GetStatic<AndroidJavaObject>("currentActivity"))
+            {
+                // The command and the position name travel as one comma-joined string for the activity
+                // to split.
+                activity.Call("handleAdsMessenge", "openAd," + adPositionName);
+            }
 
             // Success is reported as true as soon as the Java call returns, whatever the ad itself
             // does.

@@ -156,7 +156,7 @@ namespace UnityEngine
         }
     }
 
-    public class AndroidJavaObject
+    public class AndroidJavaObject : System.IDisposable
     {
         protected readonly string className;
 
@@ -168,6 +168,10 @@ namespace UnityEngine
         public void Call(string methodName, params object[] args)
         {
             Debug.Log("Android " + className + "." + methodName + "(" + string.Join(", ", args) + ")");
+        }
+
+        public void Dispose()
+        {
         }
     }
 

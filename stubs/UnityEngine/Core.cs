@@ -331,7 +331,7 @@ namespace UnityEngine
     }
 
     /// <summary>Reads local files only: file URLs, and jar:file://A!/B as the file A/B.</summary>
-    public class WWW
+    public class WWW : IDisposable
     {
         readonly string url;
 
@@ -354,6 +354,10 @@ namespace UnityEngine
         public Texture2D texture
         {
             get { return new Texture2D(0, 0) { name = url }; }
+        }
+
+        public void Dispose()
+        {
         }
     }
 

@@ -292,6 +292,7 @@ namespace EvriDor.Managers
 
             ReadCsvFiles();
             LoadGameData();
+            RegisterEvent();
         }
 
         /// <summary>
@@ -479,7 +480,7 @@ namespace EvriDor.Managers
 
                 for (int i = 0, j = 0; i < properties.Length; i++, j++)
                 {
-                    for (; currentLevelInfo[j] == "NOTVAR" && j < currentLevelInfo.Length; j++)
+                    for (; j < currentLevelInfo.Length && currentLevelInfo[j] == "NOTVAR"; j++)
                     {
                     }
 
@@ -509,8 +510,9 @@ namespace EvriDor.Managers
 
                 return gameData;
             }
-            catch
+            catch (Exception e)
             {
+                Debug.LogError("GetCurrentData " + className + " " + ID + ": " + e.Message);
                 return null;
             }
         }

@@ -15,7 +15,7 @@ namespace EvriDor.Managers
 
 		/// <summary>
 		/// Adored emoji after the balls combine. GlobalManager starts a new showing whenever none is
-		/// playing, so the delay and the interval stay 0: anything else stacks up showings.
+		/// playing or waiting out its delay, in place of the one before.
 		/// </summary>
 		public float emojiPlayDelay_Adored = 0f;
 		public float emojiPlayDuration_Adored = 2f;

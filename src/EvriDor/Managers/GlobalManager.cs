@@ -365,10 +365,15 @@ namespace EvriDor.Managers
 			{
 				if (IsCombined && IsPlayerInvincible && !isEmojiPlaying) // Stack special situation.
 				{
+					if (currentEmojiCoroutine != null)
+					{
+						StopCoroutine(currentEmojiCoroutine);
+					}
 					currentEmojiCoroutine = StartCoroutine(PlayEmoji(PlayerBall.PlayerBall.EmojiType.Adored,
 																		DataSetter.Instance.emojiPlayDelay_Adored,
 																		DataSetter.Instance.emojiPlayDuration_Adored,
 																		DataSetter.Instance.emojiLoopInterval_Adored));
+					isEmojiPlaying = true; // Counts the start delay too, so no second showing starts meanwhile.
 					Debug.Log("Playing emoji: Adored");
 				}
 				yield return new WaitForSeconds(0.1f); // Wait for a little while to detect move frequently.

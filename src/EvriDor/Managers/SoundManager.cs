@@ -182,6 +182,7 @@ namespace EvriDor.Managers
 			}
 			else
 			{
+				source.volume = originVolume; // A fade stopped above may have left it partway.
 				source.clip = audioDict[clipName][0];
 				source.pitch = 1f;
 				source.loop = isLoop;

@@ -40,7 +40,7 @@ namespace EvriDor.Tools
             // A new dictionary is made on every call, so the singleton's field only ever holds the
             // most recent table.
             csvDictionary = new Dictionary<string, string[]>();
-            string[] splitLines = new string[] { "\n" };
+            string[] splitLines = new string[] { "\r\n", "\n" };
             if (csvFile != null && !string.IsNullOrEmpty(csvFile))
             {
                 //分行 移除空行

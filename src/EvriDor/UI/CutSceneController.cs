@@ -17,6 +17,7 @@ namespace EvriDor.UI
         public RawImage combineCutScene;
         public Text skipText;
         GlobalManager globalManager;
+        Transform currentMask;
         public float durationBetweenScenes_Opening = 2f;
         public float endingTime_Opening = 3f;
         public float endingTime_CombineScene = 2f;
@@ -40,6 +41,11 @@ namespace EvriDor.UI
         private void StopOpeningCutScene()
         {
             StopAllCoroutines();
+            if (currentMask != null)
+            {
+                PoolManager.Pools["Particles"].Despawn(currentMask, globalManager.mainUiScript.uiParticleParent);
+                currentMask = null;
+            }
             DisableCutSceneImages();
             skipText.gameObject.SetActive(false);
             globalManager.gameCtrl.OnPlayGame();
@@ -76,7 +82,7 @@ namespace EvriDor.UI
                 }
             }
 
-            var currentMask = PoolManager.Pools["Particles"].Spawn("uiTransitionMask_toBlack", globalManager.mainUiScript.uiParticleParent);
+            currentMask = PoolManager.Pools["Particles"].Spawn("uiTransitionMask_toBlack", globalManager.mainUiScript.uiParticleParent);
             currentMask.position = new Vector3(0, 0, 30);
             yield return new WaitForSeconds(0.4f);
             DisableCutSceneImages();
@@ -87,6 +93,7 @@ namespace EvriDor.UI
             globalManager.gameCtrl.OnPlayGame();
             yield return new WaitForSeconds(0.4f);
             PoolManager.Pools["Particles"].Despawn(currentMask, globalManager.mainUiScript.uiParticleParent);
+            currentMask = null;
         }
 
         public void PlayOpeningCutScene()

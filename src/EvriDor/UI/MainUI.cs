@@ -170,6 +170,7 @@ namespace EvriDor.UI
             yield return new WaitUntil(() => targetFile.isDone);
             Texture2D iconTexture = targetFile.texture;
             Sprite iconSprite = Sprite.Create(targetFile.texture, new Rect(0f, 0f, (float) iconTexture.width, (float) iconTexture.height), new Vector2(.5f, .5f));
+            targetFile.Dispose();
             Image iconImage = button.GetComponent<Image>();
             iconImage.sprite = iconSprite;
             iconImage.SetNativeSize();
