@@ -141,7 +141,8 @@ namespace EvriDor.UI {
                             // The score is held as a string. An empty one means locked; otherwise
                             // it is parsed and compared like the level, so a score of 1200 against
                             // IniScore,1000 unlocks the skin.
-                            string v_score = glbMgr.dataMgr.UserInfo != null ? glbMgr.dataMgr.UserInfo.score : null;
+                            welvabex.GameUserInfo v_userInfo = glbMgr.dataMgr.UserInfo;
+                            string v_score = v_userInfo != null ? v_userInfo.score : null;
                                 if (!string.IsNullOrEmpty(v_score)) {
                                     if (int.Parse(v_score) >= int.Parse(v_tmp[1])) {
                                         this.HasGetShow();
