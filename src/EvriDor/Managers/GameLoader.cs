@@ -146,7 +146,7 @@ namespace EvriDor.Managers
         {
             foreach (object arg in args)
             {
-                glbMgr.soundMgr.AdjustMusicVolume(((float)arg));
+                glbMgr.soundMgr.AdjustMusicVolume((float)arg);
             }
         }
 
@@ -154,7 +154,7 @@ namespace EvriDor.Managers
         {
             foreach (object arg in args)
             {
-                glbMgr.soundMgr.AdjustSfxVolume(((float)arg));
+                glbMgr.soundMgr.AdjustSfxVolume((float)arg);
             }
         }
 

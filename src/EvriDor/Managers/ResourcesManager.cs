@@ -64,7 +64,7 @@ namespace EvriDor.Managers
 			TerrainManager.Instance.DestroyLevelObjects();
 			if (GameController.Instance.CurrentGameMode == GameController.GameMode.Level)
 			{
-				TerrainManager.Instance.CreateLevel(GlobalManager.Instance.dataMgr.CurrentLevelID.ToString() + string.Empty);
+				TerrainManager.Instance.CreateLevel(GlobalManager.Instance.dataMgr.CurrentLevelID.ToString());
 			}
 			else if (GameController.Instance.CurrentGameMode == GameController.GameMode.Infinite)
 			{

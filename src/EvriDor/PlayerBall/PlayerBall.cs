@@ -270,12 +270,12 @@ namespace EvriDor.PlayerBall
 						// Random whole-degree yaw from 0 to 359 for the blood block, so repeated
 						// bounces do not look the same.
 						float orientationElur = rd.Next (0, 360);
-						ps = (ParticleSystem)Instantiate (dataMgr.CurrentBallSplash, vfxPosition, Quaternion.Euler (-90, 0, 0));
-						bloodBlock = (ParticleSystem)Instantiate (dataMgr.CurrentBallBloodBlock, vfxPosition, Quaternion.Euler (0, orientationElur, 0));
+						ps = Instantiate (dataMgr.CurrentBallSplash, vfxPosition, Quaternion.Euler (-90, 0, 0));
+						bloodBlock = Instantiate (dataMgr.CurrentBallBloodBlock, vfxPosition, Quaternion.Euler (0, orientationElur, 0));
 
 						// (instantiated)parPoint remains the only one
 						if (parPoint == null) { 
-							parPoint = (Transform)Instantiate (particalesPoint);
+							parPoint = Instantiate (particalesPoint);
 							parPoint.name = "parPoint";
 						}
 
@@ -305,7 +305,7 @@ namespace EvriDor.PlayerBall
 					Debug.Log ("Level/Mode finished!");
 				
 					if (globalMgr.gameCtrl.CurrentGameMode == GameController.GameMode.Level) {
-						welvabex.LyAnalytics.finishLevel ("level_" + globalMgr.dataMgr.CurrentLevelID, (globalMgr.PlayerScore + "").ToString ());
+						welvabex.LyAnalytics.finishLevel ("level_" + globalMgr.dataMgr.CurrentLevelID, globalMgr.PlayerScore.ToString ());
 						// display WinUI			
 						globalMgr.resMgr.winUIGO.SetActive (true);
 
@@ -344,7 +344,7 @@ namespace EvriDor.PlayerBall
 					globalMgr.PlayerIniTime = gameTime;
 				} else if (globalMgr.gameCtrl.CurrentGameMode == GameController.GameMode.Story && globalMgr.IsCountDown) {
 					globalMgr.PlayerRemainTime -= Time.deltaTime;
-					mainUIScript.levelUI.UpdateRemainTime ((float)globalMgr.PlayerRemainTime);
+					mainUIScript.levelUI.UpdateRemainTime (globalMgr.PlayerRemainTime);
 
 					// The countdown ends below 1 rather than at 0, so a remaining 0.98 already
 					// triggers StoryModeEnd.
@@ -499,7 +499,7 @@ namespace EvriDor.PlayerBall
 			// instantiate scoreTxt from Object
 			if (score > 0 || iniScore > 0) { 
 				// Spawned at the score point's position and then parented under it.
-				GameObject _scoreTxtObj = (GameObject)Instantiate (scoreTxtObj, scorePoint.transform.position, Quaternion.identity);
+				GameObject _scoreTxtObj = Instantiate (scoreTxtObj, scorePoint.transform.position, Quaternion.identity);
 				if (globalMgr.gameCtrl.CurrentGameMode == GameController.GameMode.Level) {
 					_scoreTxtObj.GetComponent<Text> ().text = "+" + score;
 				} else if (globalMgr.gameCtrl.CurrentGameMode == GameController.GameMode.Infinite) {
@@ -653,7 +653,7 @@ namespace EvriDor.PlayerBall
 			if (globalMgr.gameCtrl.CurrentGameMode == GameController.GameMode.Story) { 
 				// The Story countdown starts from DataSetter's playTime and is shown at once.
 				globalMgr.PlayerRemainTime = DataSetter.Instance.playTime;
-				mainUIScript.levelUI.UpdateRemainTime ((float)globalMgr.PlayerRemainTime);
+				mainUIScript.levelUI.UpdateRemainTime (globalMgr.PlayerRemainTime);
 
 				if (emojiImage == null) {
 					// The emoji and level-pass objects are looked up under the main camera once
@@ -827,7 +827,7 @@ namespace EvriDor.PlayerBall
 			playerRigibody.isKinematic = true;
 
 			if(globalMgr.gameCtrl.CurrentGameMode == GameController.GameMode.Level) {
-			welvabex.LyAnalytics.failLevel ("level_" + globalMgr.dataMgr.CurrentLevelID, (globalMgr.PlayerScore+"").ToString ());
+			welvabex.LyAnalytics.failLevel ("level_" + globalMgr.dataMgr.CurrentLevelID, globalMgr.PlayerScore.ToString ());
 			}else if(globalMgr.gameCtrl.CurrentGameMode == GameController.GameMode.Infinite) {
 				// Sends the score as a string parameter and the elapsed seconds, truncated to int,
 				// as the value.

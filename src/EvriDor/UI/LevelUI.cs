@@ -215,7 +215,7 @@ namespace EvriDor.UI
         void SetGirlIndicator()
         {
             girlIndicator.gameObject.SetActive(true);
-            float yAnchPos = handleSlideArea.sizeDelta.y * ((float)globalManager.dataMgr.CurrentFloorOfGirl / (float)(globalManager.dataMgr.CurrentFloorAmount - 1));
+            float yAnchPos = handleSlideArea.sizeDelta.y * ((float)globalManager.dataMgr.CurrentFloorOfGirl / (globalManager.dataMgr.CurrentFloorAmount - 1));
             girlIndicator.anchoredPosition = new Vector2(girlIndicator.anchoredPosition.x, -yAnchPos);
         }
 
@@ -411,7 +411,7 @@ namespace EvriDor.UI
 
         public void EnablePauseBtn(bool isEnable)
         {
-            pauseImg.gameObject.SetActive(isEnable ? true : false);
+            pauseImg.gameObject.SetActive(isEnable);
         }
 
         void OnDisable()

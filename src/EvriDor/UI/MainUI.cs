@@ -169,7 +169,7 @@ namespace EvriDor.UI
             WWW targetFile = new WWW(url);
             yield return new WaitUntil(() => targetFile.isDone);
             Texture2D iconTexture = targetFile.texture;
-            Sprite iconSprite = Sprite.Create(targetFile.texture, new Rect(0f, 0f, (float) iconTexture.width, (float) iconTexture.height), new Vector2(.5f, .5f));
+            Sprite iconSprite = Sprite.Create(targetFile.texture, new Rect(0f, 0f, iconTexture.width, iconTexture.height), new Vector2(.5f, .5f));
             targetFile.Dispose();
             Image iconImage = button.GetComponent<Image>();
             iconImage.sprite = iconSprite;
