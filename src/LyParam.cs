@@ -318,12 +318,10 @@ public class LyParam
                 pos = paramStrFindIdentifier(value, ",", i);
                 if (pos == -1)
                 {
-                    string temp = value.Substring(i, value.Length - 1 - i);
-                    list.Add(temp);
+                    list.Add(value.Substring(i, value.Length - 1 - i));
                     break;
                 }
-                string temp2 = value.Substring(i, pos - i);
-                list.Add(temp2);
+                list.Add(value.Substring(i, pos - i));
             }
         }
         return list;

@@ -116,8 +116,7 @@ public class WinUI : MonoBehaviour {
     private void SetRandomWinSprite () {
         // The integer form of Random.Range excludes its upper bound, so any index from 0 to Count
         // - 1 can be picked.
-        Texture randomSprite = winSprites[Random.Range(0, winSprites.Count)];
-        winImage.texture = randomSprite;
+        winImage.texture = winSprites[Random.Range(0, winSprites.Count)];
         // Resizes the image to the chosen texture's own pixel size.
         winImage.SetNativeSize();
         

@@ -36,8 +36,7 @@ namespace welvabex
         public static List<GameRankUserInfo> getRankInfo(string mode_id, string rank_mode)
         {
             // Always null, so callers must not iterate the result without a check.
-            List <GameRankUserInfo> list = null;
-            return list;
+            return null;
         }
 
         /// <summary>

@@ -488,20 +488,17 @@ namespace EvriDor.Managers
                     {
                         case "System.String":
                         {
-                            string tmpStr = CSVReader.Instance.GetString(csvFileDicts[className], ID, j);
-                            properties[i].SetValue(gameData, tmpStr, null);
+                            properties[i].SetValue(gameData, CSVReader.Instance.GetString(csvFileDicts[className], ID, j), null);
                             break;
                         }
                         case "System.Int32":
                         {
-                            int tmpInt = CSVReader.Instance.GetInt(csvFileDicts[className], ID, j);
-                            properties[i].SetValue(gameData, tmpInt, null);
+                            properties[i].SetValue(gameData, CSVReader.Instance.GetInt(csvFileDicts[className], ID, j), null);
                             break;
                         }
                         case "System.Single":
                         {
-                            float tmpFloat = CSVReader.Instance.GetFloat(csvFileDicts[className], ID, j);
-                            properties[i].SetValue(gameData, tmpFloat, null);
+                            properties[i].SetValue(gameData, CSVReader.Instance.GetFloat(csvFileDicts[className], ID, j), null);
                             break;
                         }
                     }

@@ -461,8 +461,7 @@ namespace EvriDor.PlayerBall
 				if (comboBlockCount < 2 && comboBlockCount > 0) { 
 					score += globalMgr.dataMgr.CurrentLevelID;
 				} else if (comboBlockCount >= 2) { 
-					int tmp = globalMgr.dataMgr.CurrentLevelID * comboBlockCount;
-					score += tmp;
+					score += globalMgr.dataMgr.CurrentLevelID * comboBlockCount;
 				}
 				if (comboBlockCount >= invincibleCombos) { 
 					globalMgr.IsPlayerInvincible = true;
@@ -474,8 +473,7 @@ namespace EvriDor.PlayerBall
 				if (comboBlockCount < 2 && comboBlockCount > 0) { 
 					iniScore += globalMgr.dataMgr.CurrentIniComboCount;
 				} else if (comboBlockCount >= 2) { 
-					int tmp = globalMgr.dataMgr.CurrentIniComboCount * comboBlockCount;
-					iniScore += tmp;
+					iniScore += globalMgr.dataMgr.CurrentIniComboCount * comboBlockCount;
 				}
 				// The count read here does not yet include this block, because OnTriggerEnter
 				// increments it after this call. Once it reaches 15 it resets and the Infinite

@@ -85,8 +85,7 @@ namespace EvriDor.Tools
         {
             // A missing key throws KeyNotFoundException and a column past the row's end throws
             // IndexOutOfRangeException; only an unparsable cell gives the -1 fallback.
-            string tempStr = dict[iD][column];
-            if (int.TryParse(tempStr, out int tempInt))
+            if (int.TryParse(dict[iD][column], out int tempInt))
             {
                 return tempInt;
             }
@@ -95,10 +94,9 @@ namespace EvriDor.Tools
 
         public float GetFloat(Dictionary<string, string[]> dict, string iD, int column)
         {
-            string tempStr = dict[iD][column];
             // Parsing uses the current culture, so "1.5" may fail and return -1 where the decimal
             // separator is a comma.
-            if (float.TryParse(tempStr, out float tempFloat))
+            if (float.TryParse(dict[iD][column], out float tempFloat))
             {
                 return tempFloat;
             }
