@@ -61,9 +61,9 @@ namespace EvriDor {
                 // end of the frame, and OnDestroy clears the field.
                 var currentGo = transform;
                 while(currentGo != null) {
-                    var temp = currentGo.parent;
+                    var parent = currentGo.parent;
                     DestroyImmediate(currentGo.gameObject);
-                    currentGo = temp;
+                    currentGo = parent;
                 }
 
                 mInstance = null;

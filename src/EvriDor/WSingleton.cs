@@ -38,9 +38,9 @@ namespace EvriDor {
                 // after DestroyImmediate, so the walk still reaches the root.
                 var currentGo = transform;
                 while (currentGo != null) {
-                    var temp = currentGo.parent;
+                    var parent = currentGo.parent;
                     DestroyImmediate(currentGo.gameObject);
-                    currentGo = temp;
+                    currentGo = parent;
                 }
 
                 mInstance = null;

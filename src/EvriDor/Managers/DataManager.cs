@@ -472,11 +472,11 @@ namespace EvriDor.Managers
 
             try
             {
-                Type type2 = Type.GetType(className, true);
+                Type rowType = Type.GetType(className, true);
 
-                GameData gameData = (GameData) Activator.CreateInstance(type2);
+                GameData gameData = (GameData) Activator.CreateInstance(rowType);
 
-                var properties = type2.GetProperties();
+                var properties = rowType.GetProperties();
 
                 for (int i = 0, j = 0; i < properties.Length; i++, j++)
                 {

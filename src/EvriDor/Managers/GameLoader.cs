@@ -77,13 +77,13 @@ namespace EvriDor.Managers
 
         private void InitRank()
         {
-            GameUserInfo ui = new GameUserInfo
+            GameUserInfo userInfo = new GameUserInfo
             {
                 user_name = "游客" + UnityEngine.Random.Range(1000, 9999),
                 sex = 0,
                 head_id = 0 + string.Empty
             };
-            WelvaBexRank.setDefaultUserInfo(Tools.Tools.mode_id, ui);
+            WelvaBexRank.setDefaultUserInfo(Tools.Tools.mode_id, userInfo);
             WelvaBexRank.setDefaultGoodsNum(Tools.Tools.mode_id, 1001, 50);
 
             WelvaBexRank.updateRankInfo(Tools.Tools.mode_id, "week", retcode =>

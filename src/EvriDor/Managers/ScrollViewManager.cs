@@ -83,33 +83,33 @@ public class ScrollViewManager : MonoBehaviour, IBeginDragHandler, IEndDragHandl
 		int targetIndex = 0;
 		if (isHor)
 		{
-			float temp = rect.horizontalNormalizedPosition;
+			float currentPos = rect.horizontalNormalizedPosition;
 
 			// 找出现在的index
-			float f = Mathf.Abs(pageListHori[targetIndex] - temp);
+			float minDistance = Mathf.Abs(pageListHori[targetIndex] - currentPos);
 
 			for (int i = 1; i < pageListHori.Count; i++)
 			{
-				float temp1 = Mathf.Abs(pageListHori[i] - temp);
-				if (temp1 < f)
+				float distance = Mathf.Abs(pageListHori[i] - currentPos);
+				if (distance < minDistance)
 				{
 					targetIndex = i;
-					f = temp1;
+					minDistance = distance;
 				}
 			}
 			targethorizontal = pageListHori[targetIndex];
 		}
 		else
 		{
-			float temp = rect.verticalNormalizedPosition;
-			float f = Mathf.Abs(pageListVert[targetIndex] - temp);
+			float currentPos = rect.verticalNormalizedPosition;
+			float minDistance = Mathf.Abs(pageListVert[targetIndex] - currentPos);
 			for (int i = 0; i < pageListVert.Count; i++)
 			{
-				float temp1 = Mathf.Abs(pageListVert[i] - temp);
-				if (temp1 < f)
+				float distance = Mathf.Abs(pageListVert[i] - currentPos);
+				if (distance < minDistance)
 				{
 					targetIndex = i;
-					f = temp1;
+					minDistance = distance;
 				}
 			}
 			targetvertical = pageListVert[targetIndex];

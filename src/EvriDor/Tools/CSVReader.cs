@@ -85,9 +85,9 @@ namespace EvriDor.Tools
         {
             // A missing key throws KeyNotFoundException and a column past the row's end throws
             // IndexOutOfRangeException; only an unparsable cell gives the -1 fallback.
-            if (int.TryParse(dict[iD][column], out int tempInt))
+            if (int.TryParse(dict[iD][column], out int value))
             {
-                return tempInt;
+                return value;
             }
             return -1;
         }
@@ -96,9 +96,9 @@ namespace EvriDor.Tools
         {
             // Parsing uses the current culture, so "1.5" may fail and return -1 where the decimal
             // separator is a comma.
-            if (float.TryParse(dict[iD][column], out float tempFloat))
+            if (float.TryParse(dict[iD][column], out float value))
             {
-                return tempFloat;
+                return value;
             }
             return -1;
         }

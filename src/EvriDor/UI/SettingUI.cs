@@ -133,12 +133,12 @@ namespace EvriDor.UI {
             welvabex.WelvaBexRank.submitUserInfo(Tools.Tools.mode_id, info, (retcode) => {
                 if (retcode == 0) {
                     //query and save UserInfo if all alright.
-                    welvabex.GameUserInfo info1 = welvabex.WelvaBexRank.getSelfInfo(Tools.Tools.mode_id);
-                    if (info1 != null) {
-                        if (!string.IsNullOrEmpty(info1.user_name)) {
-                            PlayerPrefs.SetString("SET_NAME", info1.user_name);
+                    welvabex.GameUserInfo selfInfo = welvabex.WelvaBexRank.getSelfInfo(Tools.Tools.mode_id);
+                    if (selfInfo != null) {
+                        if (!string.IsNullOrEmpty(selfInfo.user_name)) {
+                            PlayerPrefs.SetString("SET_NAME", selfInfo.user_name);
                         }
-                        PlayerPrefs.SetInt("SET_SEX", info1.sex);
+                        PlayerPrefs.SetInt("SET_SEX", selfInfo.sex);
                         PlayerPrefs.SetFloat("SET_MUSIC", musicSld.value);
                         PlayerPrefs.SetFloat("SET_SOUND", soundSld.value);
 
@@ -146,7 +146,7 @@ namespace EvriDor.UI {
                         MsgDispatcher.SendLogicMsg(this, "EVENTNAME_SET_BGM", musicSld.value);
                         MsgDispatcher.SendLogicMsg(this, "EVENTNAME_SET_SOUND", soundSld.value);
 
-                        glbMgr.dataMgr.UserInfo = info1;
+                        glbMgr.dataMgr.UserInfo = selfInfo;
                     }
                 } else {
                     welvabex.LyGames.showToast("更新用户信息失败，请检查网络");

@@ -110,15 +110,15 @@ namespace EvriDor.UI {
                 // through ChooseShow.
                 string v_condition = SkinData.GetSkinConditions()[name];
                 if (!string.IsNullOrEmpty(v_condition)) {
-                    string[] v_tmp = v_condition.Split(',');
-                    switch (v_tmp[0]) {
+                    string[] v_conds = v_condition.Split(',');
+                    switch (v_conds[0]) {
                         case "Level":
                             if (PlayerPrefs.HasKey("HighestLevel")) {
                                 int v_level = PlayerPrefs.GetInt("HighestLevel");
                                 // Example: with Level,5 and a saved HighestLevel of 7, the check 7
                                 // >= 5 passes and the skin is owned. With 3 it stays locked unless
                                 // the Minions exception below applies.
-                                if (v_level >= int.Parse(v_tmp[1])) {
+                                if (v_level >= int.Parse(v_conds[1])) {
                                     this.HasGetShow();
                                 }
                                 else {
@@ -144,7 +144,7 @@ namespace EvriDor.UI {
                             welvabex.GameUserInfo v_userInfo = glbMgr.dataMgr.UserInfo;
                             string v_score = v_userInfo != null ? v_userInfo.score : null;
                                 if (!string.IsNullOrEmpty(v_score)) {
-                                    if (int.Parse(v_score) >= int.Parse(v_tmp[1])) {
+                                    if (int.Parse(v_score) >= int.Parse(v_conds[1])) {
                                         this.HasGetShow();
                                     }
                                     else {
