@@ -203,7 +203,7 @@ namespace EvriDor.Managers
 			}
 
 			playerGO.transform.position = new Vector3(0, 16.4f, 17.5f);
-			playerGO.transform.rotation = Quaternion.Euler(0, 0, 0);
+			playerGO.transform.rotation = Quaternion.identity;
 			PlayerScore = 0;
 			PlayerIniScore = 0;
 			PlayerIniTime = 0;

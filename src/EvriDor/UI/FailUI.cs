@@ -76,9 +76,9 @@ namespace EvriDor.UI
             }
 
             shareBtn.gameObject.SetActive(LyShare.isEnableShare() && LyShare.isSupportShare());
-            shareBtn.transform.localScale = new Vector3(1, 1, 1);
-            replayBtn.transform.localScale = new Vector3(1, 1, 1);
-            closeBtn.transform.localScale = new Vector3(1, 1, 1);
+            shareBtn.transform.localScale = Vector3.one;
+            replayBtn.transform.localScale = Vector3.one;
+            closeBtn.transform.localScale = Vector3.one;
         }
 
         private void OnCloseBtnClicked()
